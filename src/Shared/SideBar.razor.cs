@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Components;
+
+namespace Framework.Presentation.PWA.Shared
+{
+    public partial class SideBar : ComponentBase
+    {
+    }
+}
