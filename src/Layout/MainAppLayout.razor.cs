@@ -2,7 +2,7 @@ using Framework.Common;
 using Framework.Presentation.PWA;
 using Framework.Presentation.PWA.InteropService;
 using Framework.Presentation.PWA.Shared;
-using Framework.Presentation.PWA.Shared.AppHeader;
+using static Framework.Presentation.PWA.Shared.AppHeader;
 using Framework.Presentation.PWA.Shared.Interface;
 using Framework.Presentation.PWAComponents;
 using Telerik.Blazor;

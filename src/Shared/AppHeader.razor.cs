@@ -1,11 +1,9 @@
 using LormeTix.Framework.Modules.App.Application.DTO.View.ApplicationDomain;
-using LormeTix.Framework.Modules.App.Application.Enums;
 using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Telerik.Blazor.Components.Popup;
 using System.Net;
-using LormeTix.Modules.Identity.Application.DTO.View;
 using Telerik.Blazor.Components.Common;
 using App.Presentation.Data;
 using ApplicationManager = App.Presentation.Data.ApplicationManager;
@@ -16,7 +14,6 @@ using UserManager = LormeTix.Modules.Identity.Presentation.Data.UserManager;
 using FrameworkPresentation.Shared.Services;
 using Framework.Common;
 using LormeTix.Framework.Modules.App.Application.DTO.View;
-using LormeTix.Modules.Identity.Application.DTO;
 using LormeTix.Modules.Identity.Application.DTO.View.User;
 using Microsoft.AspNetCore.Components.Routing;
 

@@ -1,5 +1,3 @@
-using LormeTix.Modules.Identity.Application.DTO.IdentityData;
-using Framework.Presentation.PWA.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

@@ -1,0 +1,18 @@
+// Calls OnMediaQueryChange(index, matches) for each query, at once and whenever it changes.
+const watched = new Map();
+
+export function watch(dotNetRef, queries) {
+    const lists = queries.map((query, index) => {
+        const list = window.matchMedia(query);
+        const listener = e => dotNetRef.invokeMethodAsync('OnMediaQueryChange', index, e.matches);
+        list.addEventListener('change', listener);
+        listener(list);
+        return { list, listener };
+    });
+    watched.set(dotNetRef, lists);
+}
+
+export function unwatch(dotNetRef) {
+    (watched.get(dotNetRef) || []).forEach(({ list, listener }) => list.removeEventListener('change', listener));
+    watched.delete(dotNetRef);
+}
