@@ -29,7 +29,7 @@ namespace Framework.Presentation.PWAComponents
         [Parameter]
         public EventCallback<bool> OnVeryLargeMediaQueryChange { get; set; }
 
-        private IJSObjectReference module;
+        private IJSObjectReference watcher;
         private DotNetObjectReference<MediaQueryComponent> reference;
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -37,8 +37,8 @@ namespace Framework.Presentation.PWAComponents
             if (firstRender)
             {
                 reference = DotNetObjectReference.Create(this);
-                module = await JS.InvokeAsync<IJSObjectReference>("import", "./_content/Framework.Presentation.PWA/mediaQuery.js");
-                await module.InvokeVoidAsync("watch", reference, Queries);
+                await using var module = await JS.InvokeAsync<IJSObjectReference>("import", "./_content/Framework.Presentation.PWA/mediaQuery.js");
+                watcher = await module.InvokeAsync<IJSObjectReference>("watch", reference, Queries);
             }
         }
 
@@ -48,10 +48,10 @@ namespace Framework.Presentation.PWAComponents
 
         public async ValueTask DisposeAsync()
         {
-            if (module != null)
+            if (watcher != null)
             {
-                await module.InvokeVoidAsync("unwatch", reference);
-                await module.DisposeAsync();
+                await watcher.InvokeVoidAsync("unwatch");
+                await watcher.DisposeAsync();
             }
             reference?.Dispose();
         }

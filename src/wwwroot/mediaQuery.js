@@ -1,6 +1,4 @@
-// Calls OnMediaQueryChange(index, matches) for each query, at once and whenever it changes.
-const watched = new Map();
-
+// Calls OnMediaQueryChange(index, matches) for each query, at once and whenever it changes, until unwatch.
 export function watch(dotNetRef, queries) {
     const lists = queries.map((query, index) => {
         const list = window.matchMedia(query);
@@ -9,10 +7,5 @@ export function watch(dotNetRef, queries) {
         listener(list);
         return { list, listener };
     });
-    watched.set(dotNetRef, lists);
-}
-
-export function unwatch(dotNetRef) {
-    (watched.get(dotNetRef) || []).forEach(({ list, listener }) => list.removeEventListener('change', listener));
-    watched.delete(dotNetRef);
+    return { unwatch: () => lists.forEach(({ list, listener }) => list.removeEventListener('change', listener)) };
 }
