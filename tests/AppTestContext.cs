@@ -1,7 +1,9 @@
 using System.Net;
+using System.Reflection;
 using System.Text.Json;
 using Blazored.LocalStorage;
 using Bunit;
+using Framework.Common;
 using FrameworkPresentation.Shared;
 using FrameworkPresentation.Shared.Global;
 using FrameworkPresentation.Shared.Services;
@@ -28,6 +30,11 @@ public abstract class AppTestContext : BunitContext
         SharedApplication.HttpClient = new HttpClient(new Server(Routes)) { BaseAddress = new Uri("http://server/") };
         SharedApplication.TokenManager = Services.GetRequiredService<ITokenManager>();
         MainApplication.Modules.Clear();
+        // A layout never leaves these static events, so the layouts of earlier tests are let go here.
+        foreach (var manager in new[] { typeof(AlertManager), typeof(LoaderManager) })
+        {
+            manager.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Single().SetValue(null, null);
+        }
     }
 
     protected void StoreToken(string token) => JSInterop.Setup<string>("localStorage.getItem", "_t").SetResult(token);
