@@ -21,11 +21,4 @@ namespace FrameworkPresentation.Shared
         /// </summary>
         void ApplicationOrDomainChange();
     }
-
-    /// <summary>
-    /// Injected by the layout; it holds no state of its own yet.
-    /// </summary>
-    public class TranscriptService
-    {
-    }
 }
