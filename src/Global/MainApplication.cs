@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using Framework.Presentation.PWA.Shared.Interface;
 using FrameworkPresentation.Shared.Services;
 
