@@ -106,6 +106,11 @@ public class AppHeaderTests : AppTestContext
         cut.FindAll(".k-popup select")[0].Change("2");
         Assert.Empty(Lists(cut)[1]);
         Assert.Equal($"{{\"ApplicationId\":\"{A3}\",\"DomainId\":null}}", StoredChoice());
+
+        // Opened again, the empty domain list keeps the domain cleared.
+        cut.Find(".k-popup-backdrop").Click();
+        OpenPopup(cut);
+        Assert.Null(SharedApplication.TokenManager.GetDomainId());
     }
 
     [Fact]

@@ -30,14 +30,22 @@ public abstract class AppTestContext : BunitContext
         SharedApplication.HttpClient = new HttpClient(new Server(Routes)) { BaseAddress = new Uri("http://server/") };
         SharedApplication.TokenManager = Services.GetRequiredService<ITokenManager>();
         MainApplication.Modules.Clear();
-        // A layout never leaves these static events, so the layouts of earlier tests are let go here.
+        // The test context does not dispose the layouts of earlier tests, so they are let go here.
         foreach (var manager in new[] { typeof(AlertManager), typeof(LoaderManager) })
         {
             manager.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Single().SetValue(null, null);
         }
     }
 
-    protected void StoreToken(string token) => JSInterop.Setup<string>("localStorage.getItem", "_t").SetResult(token);
+    /// <summary>
+    /// Reads the token once here, so that a render and the drawer's load on a pool thread never
+    /// record the first local-storage read at the same time.
+    /// </summary>
+    protected void StoreToken(string token)
+    {
+        JSInterop.Setup<string>("localStorage.getItem", "_t").SetResult(token);
+        SharedApplication.TokenManager.GetToken();
+    }
 
     /// <summary>
     /// Answers each request with the JSON of its route's result, by path; a route that is not

@@ -19,7 +19,7 @@ public class LayoutTests : AppTestContext
     /// Signed in, with a module of two groups, whose second group's dynamic commands fail, and a
     /// module without groups.
     /// </summary>
-    private IRenderedComponent<MainAppLayout> RenderSignedIn(int width)
+    private IRenderedComponent<MainAppLayout> RenderSignedIn(int width, bool mediaQueryFirst = false)
     {
         StoreToken("t");
         var group = Guid.NewGuid();
@@ -38,10 +38,18 @@ public class LayoutTests : AppTestContext
         var cut = RenderLayout();
         cut.WaitForAssertion(() => Assert.Equal(2, cut.FindAll(".k-drawer li").Count));
         // As in the browser, the width comes after the first render, then the media query that
-        // matches it reports; the layout has taken the width by then.
-        cut.InvokeAsync(() => innerWidth.SetResult(width)).Wait();
+        // matches it reports; the layout has taken the width by then. When the width answers
+        // later, the media query reports first.
         var mediaQuery = cut.FindComponent<MediaQueryComponent>().Instance;
-        cut.InvokeAsync(() => mediaQuery.OnMediaQueryChange(width < 600 ? 0 : 1, true)).Wait();
+        if (mediaQueryFirst)
+        {
+            cut.InvokeAsync(() => mediaQuery.OnMediaQueryChange(width < 600 ? 0 : 1, true)).Wait();
+        }
+        cut.InvokeAsync(() => innerWidth.SetResult(width)).Wait();
+        if (!mediaQueryFirst)
+        {
+            cut.InvokeAsync(() => mediaQuery.OnMediaQueryChange(width < 600 ? 0 : 1, true)).Wait();
+        }
         return cut;
     }
 
@@ -103,15 +111,17 @@ public class LayoutTests : AppTestContext
         Assert.Equal(new[] { "داشبورد", "*A" }, Items(cut));
     }
 
-    [Fact]
-    public void NarrowScreenStartsClosedAndClosesAfterNavigating()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void NarrowScreenStartsClosedAndClosesAfterNavigating(bool mediaQueryFirst)
     {
-        var cut = RenderSignedIn(500);
+        var cut = RenderSignedIn(500, mediaQueryFirst);
         Assert.False(DrawerOpen(cut));
         Assert.Contains("k-drawer-overlay k-drawer-right", cut.Find(".k-drawer-container").ClassName);
 
         cut.Find(".custom-toolbar .k-button").Click();
-        Assert.True(DrawerOpen(cut));
+        cut.WaitForAssertion(() => Assert.True(DrawerOpen(cut)));
 
         Choose(cut, "A");
         Choose(cut, "static1");

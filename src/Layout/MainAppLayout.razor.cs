@@ -267,14 +267,14 @@ namespace Framework.Presentation.PWA.Layout
 
 
             // Runs on every render. The first render with SizeDetected true and the drawer
-            // collapsed forces it open once, then SizeDetected drops to false so this never fires
-            // again. SizeDetected can only be null, true or false, and it is set to true only
-            // while it is still null.
+            // collapsed opens it once in push mode (wide screens) and leaves the overlay closed,
+            // then SizeDetected drops to false so this never fires again. SizeDetected can only be
+            // null, true or false, and it is set to true only while it is still null.
             if (!_Expanded)
             {
                 if (SizeDetected == true)
                 {
-                    _Expanded = true;
+                    _Expanded = DrawerType == DrawerMode.Push;
                     SizeDetected = false;
                 }
             }
@@ -303,8 +303,7 @@ namespace Framework.Presentation.PWA.Layout
             ApplicationMenuData.Add(new ApplicationMenuItems() { Id = Guid.NewGuid(), Title = "کلینیک 1" });
             ApplicationMenuData.Add(new ApplicationMenuItems() { Id = Guid.NewGuid(), Title = "کلینیک 2" });
 
-            // These handlers are subscribed to static events but are never removed in Dispose, so
-            // they stay attached after this layout goes away.
+            // These handlers are subscribed to static events and removed in Dispose.
             AlertManager.NewAlert += AlertManager_NewAlert;
             LoaderManager.OnShowLoader += LoaderManager_OnShowLoader;
 
@@ -578,13 +577,14 @@ namespace Framework.Presentation.PWA.Layout
         #endregion
 
         /// <summary>
-        /// Only the resize subscription is removed here. The alert and loader subscriptions made in
-        /// OnInitialized stay in place.
+        /// The resize, alert and loader subscriptions are removed here.
         /// </summary>
         public void Dispose()
         {
             // subscriber is going out of scope - unsubscribe, otherwise we will get exception
             BrowserHelper.OnResize -= BrowserHasResized;
+            AlertManager.NewAlert -= AlertManager_NewAlert;
+            LoaderManager.OnShowLoader -= LoaderManager_OnShowLoader;
         }
 
         #region Rendering

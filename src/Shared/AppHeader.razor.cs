@@ -315,7 +315,7 @@ namespace Framework.Presentation.PWA.Shared
             }
             else
             {
-                DomainMenuValue = DomainMenuValue;
+                DomainMenuValue = null;
             }
 
             SharedApplication.TokenManager.SetDomainId(DomainMenuValue);
