@@ -30,7 +30,7 @@ public abstract class AppTestContext : BunitContext
         SharedApplication.HttpClient = new HttpClient(new Server(Routes)) { BaseAddress = new Uri("http://server/") };
         SharedApplication.TokenManager = Services.GetRequiredService<ITokenManager>();
         MainApplication.Modules.Clear();
-        // The test context does not dispose the layouts of earlier tests, so they are let go here.
+        // Handlers that an earlier test put on these static events itself are let go here.
         foreach (var manager in new[] { typeof(AlertManager), typeof(LoaderManager) })
         {
             manager.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Single().SetValue(null, null);
