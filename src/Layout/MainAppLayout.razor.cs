@@ -707,7 +707,7 @@ window.browserResize = {
             if (!string.IsNullOrEmpty(_TokenManager.Token))
             {
                 builder.OpenComponent<TelerikDrawer<DrawerItem>>(14);
-                builder.AddComponentParameter(15, "Data", (IEnumerable<DrawerItem>)Data);
+                builder.AddComponentParameter(15, "Data", Data);
                 builder.AddComponentParameter(16, "MiniMode", false);
                 builder.AddComponentParameter(17, "Mode", DrawerType);
                 builder.AddComponentParameter(18, "Width", "300px");
@@ -761,7 +761,7 @@ window.browserResize = {
             builder.OpenElement(2, "div");
             builder.OpenElement(3, "span");
             builder.OpenComponent<TelerikSvgIcon>(4);
-            builder.AddComponentParameter(5, "Icon", (ISvgIcon)SvgIcon.InfoCircle);
+            builder.AddComponentParameter(5, "Icon", SvgIcon.InfoCircle);
             builder.CloseComponent();
             builder.CloseElement();
             builder.CloseElement();
@@ -823,7 +823,7 @@ window.browserResize = {
                         builder.AddComponentParameter(20, "Class", "drawer-chevron-icon");
                         // A closed parent shows a left chevron and an open one shows a down
                         // chevron.
-                        builder.AddComponentParameter(21, "Icon", item.Expanded ? (ISvgIcon)SvgIcon.ChevronDown : (ISvgIcon)SvgIcon.ChevronLeft);
+                        builder.AddComponentParameter(21, "Icon", item.Expanded ? SvgIcon.ChevronDown : SvgIcon.ChevronLeft);
                         builder.CloseComponent();
                     }
 
