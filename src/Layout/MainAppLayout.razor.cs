@@ -124,16 +124,16 @@ namespace Framework.Presentation.PWA.Layout
                                 gr.Children = new List<DrawerItem>();
                                 foreach (var menuItem in group.ModuleCommands)
                                 {
-                                    DrawerItem childKey = new DrawerItem();
-                                    childKey.Text = menuItem.Caption;
-                                    childKey.Icon = SvgIcon.QuestionCircle;
-                                    childKey.Url = menuItem.URL;
-                                    childKey.Level = 1;
-                                    childKey.Id = menuItem.ID;
+                                    DrawerItem childMenu = new DrawerItem();
+                                    childMenu.Text = menuItem.Caption;
+                                    childMenu.Icon = SvgIcon.QuestionCircle;
+                                    childMenu.Url = menuItem.URL;
+                                    childMenu.Level = 1;
+                                    childMenu.Id = menuItem.ID;
                                     // MainParentId always points at the top-level module, even for
                                     // commands listed under a group header.
-                                    childKey.MainParentId = module.Id;
-                                    module.Children.Add(childKey);
+                                    childMenu.MainParentId = module.Id;
+                                    module.Children.Add(childMenu);
                                 }
 
                                 // Dynamic commands are fetched per group. Any exception is
@@ -145,14 +145,14 @@ namespace Framework.Presentation.PWA.Layout
 
                                     if (moduleCommands != null)
                                     {
-                                        foreach (var childKey in moduleCommands)
+                                        foreach (var menuItem in moduleCommands)
                                         {
                                             DrawerItem childMenu = new DrawerItem();
-                                            childMenu.Text = childKey.Caption;
+                                            childMenu.Text = menuItem.Caption;
                                             childMenu.Icon = SvgIcon.QuestionCircle;
-                                            childMenu.Url = childKey.URL;
+                                            childMenu.Url = menuItem.URL;
                                             childMenu.Level = 1;
-                                            childMenu.Id = childKey.ID;
+                                            childMenu.Id = menuItem.ID;
                                             childMenu.MainParentId = module.Id;
                                             module.Children.Add(childMenu);
                                         }
