@@ -70,7 +70,7 @@ namespace Framework.Presentation.PWA.Shared
         /// </summary>
         private PopupAlignSettings PopupAlignSettings => new PopupAlignSettings(PopupHorizontalAlign.Right, PopupVerticalAlign.Bottom);
         private int PopupHorizontalOffset { get; set; }
-        private int PopupVertivalOffset { get; set; }
+        private int PopupVerticalOffset { get; set; }
 
         [Parameter]
         public EventCallback OnToggleClicked { get; set; }
@@ -350,9 +350,9 @@ namespace Framework.Presentation.PWA.Shared
             {
                 var _userManager = new LormeTix.Modules.Identity.Presentation.Data.UserManager();
 
-                var cancellationToken = new CancellationTokenSource();
+                var cancellationTokenSource = new CancellationTokenSource();
 
-                var _profile = await _userManager.GetUserSimpleInfo(cancellationToken.Token);
+                var _profile = await _userManager.GetUserSimpleInfo(cancellationTokenSource.Token);
                 SharedApplication.TokenManager.UserName = _profile.UserName;
                 SharedApplication.TokenManager.FirstName = _profile.FirstName;
                 SharedApplication.TokenManager.LastName = _profile.LastName;
@@ -365,11 +365,11 @@ namespace Framework.Presentation.PWA.Shared
                     var _domainIds = _profile.DomainIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                    .Select(c => Guid.Parse(c)).ToList();
 
-                    _appAndDomainsResult = await new ApplicationManager().GetAllApplicationView(_profile.ApplicationId.Value, _domainIds, cancellationToken.Token);
+                    _appAndDomainsResult = await new ApplicationManager().GetAllApplicationView(_profile.ApplicationId.Value, _domainIds, cancellationTokenSource.Token);
                 }
                 else if (_TokenManager.UserIsAdmin)
                 {
-                    _appAndDomainsResult = await new ApplicationManager().GetAllApplicationView(null, null, cancellationToken.Token);
+                    _appAndDomainsResult = await new ApplicationManager().GetAllApplicationView(null, null, cancellationTokenSource.Token);
 
                 }
                 if (_appAndDomainsResult.Result != null)
@@ -392,7 +392,6 @@ namespace Framework.Presentation.PWA.Shared
             // Clearing the domains on an application read forces the domain list to follow the
             // current application.
             DomainMenuData = null;
-            var token = _TokenManager.GetToken();
             args.Data = ApplicationMenuData;
             IsAppFirstBind = false;
         }
